@@ -195,7 +195,7 @@ namespace PulsarStudio
                 case 3:
                     return "BELİRLİ SAYIDA TEKRAR\n\ntekrar 3\n    yaz \"Sinyal\"\nson\n\nKOŞUL DOĞRUYKEN TEKRAR\n\nsayac = 1\niken sayac <= 5\n    yaz sayac\n    sayac = sayac + 1\nson\n\ndur       Döngüyü hemen bitirir.\ndevam     Sonraki tekrara geçer.";
                 case 4:
-                    return "MATEMATİK\n\nyaz karekok(25)       # 5\nyaz mutlak(-8)        # 8\nyaz yuvarla(3.7)      # 4\nyaz enbuyuk(4, 9)     # 9\nyaz enkucuk(4, 9)     # 4\nyaz rastgele(1, 10)\n\nMETİN\n\nyaz uzunluk(\"Pulsar\")\nyaz buyukharf(\"pulsar\")\nyaz kucukharf(\"PULSAR\")\n\nDÖNÜŞÜM\n\nsayi(\"42\")     Metni sayıya çevirir.\nmetin(42)       Sayıyı metne çevirir.";
+                    return "MATEMATİK\n\nyaz karekok(25)       # 5\nyaz mutlak(-8)        # 8\nyaz yuvarla(3.7)      # 4\nyaz enbuyuk(4, 9)     # 9\nyaz enkucuk(4, 9)     # 4\nyaz rastgele(10)\n\nMETİN\n\nyaz uzunluk(\"Pulsar\")\nyaz buyukharf(\"pulsar\")\nyaz kucukharf(\"PULSAR\")\n\nDÖNÜŞÜM\n\nsayi(\"42\")     Metni sayıya çevirir.\nmetin(42)       Sayıyı metne çevirir.";
                 case 5:
                     return "F5                 Kodu çalıştır\nF1                 Bu yardım merkezini aç\nCtrl + S           Kaydet\nCtrl + Shift + S   Farklı kaydet\nCtrl + O           .pls dosyası aç\nCtrl + N           Yeni program\nEsc                Yardımı kapat\n\nDosya uzantısı: .pls\nÖrnek: ilk-programim.pls";
                 // Index 6, the error-reading topic, is handled by default, so any index without a
