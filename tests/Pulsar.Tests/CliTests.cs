@@ -28,8 +28,10 @@ namespace Pulsar.Tests
             start.StandardErrorEncoding = Encoding.UTF8;
             using (Process process = Process.Start(start))
             {
-                error = process.StandardError.ReadToEndAsync().Result;
+                // Both streams are read at once, so a full pipe on either cannot stall the program.
+                System.Threading.Tasks.Task<string> errorText = process.StandardError.ReadToEndAsync();
                 output = process.StandardOutput.ReadToEnd();
+                error = errorText.Result;
                 process.WaitForExit();
                 return process.ExitCode;
             }

@@ -114,7 +114,7 @@ namespace Pulsar.Tests
         {
             Assert.Equal("İSTANBUL\nışık\n3\n-3\n3\n42\n9\n1\n0\n5\n",
                 Run("yaz buyukharf(\"istanbul\")\nyaz kucukharf(\"IŞIK\")\nyaz yuvarla(2.5)\nyaz yuvarla(-2.5)\n"
-                    + "yaz uzunluk(123)\nyaz sayi(\"42\") \nyaz enbuyuk(4, 9, 2)\nyaz enkucuk(4, 1)\n"
+                    + "yaz uzunluk(123)\nyaz sayi(\"42\")\nyaz enbuyuk(4, 9, 2)\nyaz enkucuk(4, 1)\n"
                     + "yaz rastgele(1.9)\nyaz karekok(25)"));
             Fails("yaz rastgele(1, 10)", 1, "rastgele() sıfır ya da bir değer bekliyor.");
             Fails("yaz rastgele(0.5)", 1, "rastgele() sınırı sıfırdan büyük olmalı.");
