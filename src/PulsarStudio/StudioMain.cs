@@ -205,8 +205,8 @@ namespace PulsarStudio
             statusBar.Height = 29;
             statusBar.BackColor = Color.FromArgb(14, 12, 27);
             Controls.Add(statusBar);
-            // Brought to front so the bottom bar takes its strip before the fill area is sized.
-            statusBar.BringToFront();
+            // Sent to back so the bottom bar takes its strip before the fill area is sized.
+            statusBar.SendToBack();
 
             statusLabel = new Label();
             statusLabel.Dock = DockStyle.Fill;

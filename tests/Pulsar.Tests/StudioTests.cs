@@ -54,6 +54,8 @@ namespace Pulsar.Tests
             using (StudioForm form = new StudioForm(null))
             {
                 form.Show();
+                Control statusBar = All(form).OfType<Label>().Single(label => label.Text == "Hazır").Parent;
+                Assert.True(Output(form).RectangleToScreen(Output(form).ClientRectangle).Bottom <= statusBar.RectangleToScreen(statusBar.ClientRectangle).Top);
                 Press(form, Keys.F5);
                 Assert.Equal("Merhaba, Deniz\nPulsar çalışıyor!\nPulsar çalışıyor!\nPulsar çalışıyor!\n", Output(form).Text);
 
