@@ -231,7 +231,7 @@ namespace PulsarMK1
                 {
                     Consume();
                     List<Object> arguments = new List<Object>();
-                    if (Current.Text != ")")
+                    if (Current.Kind != TokenKind.Punctuation || Current.Text != ")")
                     {
                         while (true)
                         {
