@@ -11,7 +11,7 @@ namespace PulsarMK1
 
         private static void Help()
         {
-            Console.WriteLine("PULSAR MK1 0.1.0");
+            Console.WriteLine("PULSAR MK1 " + Version);
             Console.WriteLine();
             Console.WriteLine("Kullanım:");
             Console.WriteLine("  pulsar program.pls");
@@ -39,7 +39,7 @@ namespace PulsarMK1
                 }
                 if (args[0] == "--surum" || args[0] == "--version" || args[0] == "-v")
                 {
-                    Console.WriteLine("Pulsar MK1 0.1.0");
+                    Console.WriteLine("Pulsar MK1 " + Version);
                     return 0;
                 }
                 // The full path makes the error message show the file that was actually looked up.
