@@ -311,8 +311,7 @@ namespace PulsarMK1
                     throw new PulsarException(name + "() en az bir sayı bekliyor.", line);
                 }
                 double best = RequireNumber(arguments[0], line);
-                int i;
-                for (i = 1; i < arguments.Count; i++)
+                for (int i = 1; i < arguments.Count; i++)
                 {
                     double value = RequireNumber(arguments[i], line);
                     best = name == "enbuyuk" ? Math.Max(best, value) : Math.Min(best, value);

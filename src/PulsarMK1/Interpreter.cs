@@ -32,8 +32,7 @@ namespace PulsarMK1
         /// </summary>
         private Signal RunBlock(List<Statement> statements, bool inLoop)
         {
-            int i;
-            for (i = 0; i < statements.Count; i++)
+            for (int i = 0; i < statements.Count; i++)
             {
                 Statement statement = statements[i];
                 AssignStatement assign = statement as AssignStatement;
@@ -55,8 +54,7 @@ namespace PulsarMK1
                 if (ifStatement != null)
                 {
                     List<Statement> selected = ifStatement.Otherwise;
-                    int branchIndex;
-                    for (branchIndex = 0; branchIndex < ifStatement.Branches.Count; branchIndex++)
+                    for (int branchIndex = 0; branchIndex < ifStatement.Branches.Count; branchIndex++)
                     {
                         IfBranch branch = ifStatement.Branches[branchIndex];
                         if (ExpressionParser.IsTruthy(Evaluate(branch.Condition, branch.Line)))
@@ -78,8 +76,7 @@ namespace PulsarMK1
                     {
                         throw new PulsarException("tekrar sayısı 0 ile " + MaxLoopSteps + " arasında olmalı.", repeat.Line);
                     }
-                    int repetition;
-                    for (repetition = 0; repetition < count; repetition++)
+                    for (int repetition = 0; repetition < count; repetition++)
                     {
                         Signal signal = RunBlock(repeat.Body, true);
                         // Continue only ends the current RunBlock, and the next repetition then

@@ -123,8 +123,7 @@ namespace PulsarMK1
             // the Trim below.
             String[] raw = Regex.Split(source, @"\r?\n");
             List<SourceLine> prepared = new List<SourceLine>();
-            int i;
-            for (i = 0; i < raw.Length; i++)
+            for (int i = 0; i < raw.Length; i++)
             {
                 SourceLine item = new SourceLine();
                 item.Text = StripComment(raw[i]).Trim();
@@ -142,8 +141,7 @@ namespace PulsarMK1
         {
             Char quote = '\0';
             Boolean escaped = false;
-            int i;
-            for (i = 0; i < text.Length; i++)
+            for (int i = 0; i < text.Length; i++)
             {
                 Char c = text[i];
                 if (escaped)
@@ -200,8 +198,7 @@ namespace PulsarMK1
         /// </summary>
         private static Boolean IsStop(String text, String[] stops)
         {
-            int i;
-            for (i = 0; i < stops.Length; i++)
+            for (int i = 0; i < stops.Length; i++)
             {
                 if (text == stops[i])
                 {
@@ -278,7 +275,6 @@ namespace PulsarMK1
             }
 
             index++;
-            Match assign;
             if (text == "yaz")
             {
                 // A bare "yaz" prints an empty string literal, which outputs an empty line.
@@ -299,7 +295,7 @@ namespace PulsarMK1
             // The name may contain Unicode letters, so Turkish characters are allowed. Because '='
             // is matched only once after the name, "a == b" reaches this point and is stored as an
             // assignment of "= b" to "a". The expression parser then fails on that text.
-            assign = Regex.Match(text, @"^([\p{L}_][\p{L}\p{Nd}_]*)\s*=\s*(.+)$");
+            Match assign = Regex.Match(text, @"^([\p{L}_][\p{L}\p{Nd}_]*)\s*=\s*(.+)$");
             if (assign.Success)
             {
                 return new AssignStatement(assign.Groups[1].Value, assign.Groups[2].Value, source.Number);
