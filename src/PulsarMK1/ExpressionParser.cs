@@ -194,7 +194,7 @@ namespace PulsarMK1
             Token token = Current;
             // Unary operators bind tighter than any binary one, so -2*3 is (-2)*3. "degil a ve b"
             // negates only a.
-            Boolean prefix = ((token.Kind == TokenKind.Operator && (token.Text == "+" || token.Text == "-")) || (token.Kind == TokenKind.Identifier && token.Text == "degil"));
+            Boolean prefix = (token.Kind == TokenKind.Operator && (token.Text == "+" || token.Text == "-")) || (token.Kind == TokenKind.Identifier && token.Text == "degil");
             if (!prefix)
             {
                 return ParsePrimary();

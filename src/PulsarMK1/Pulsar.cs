@@ -1,5 +1,3 @@
-using System;
-
 namespace PulsarMK1
 {
     internal enum TokenKind
